@@ -13,11 +13,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Crestron.SimplSharp;
-using Crestron.SimplSharpPro.DeviceSupport;
-using Crestron.DeviceDrivers.Registers;
-using Crestron.SimplSharp.Net.Http;
-using Crestron.DeviceDrivers.SDK.Events;
-using Crestron.DeviceDrivers.SDK.Events.Constants;
 using SOLNOTEC.BaseClass;
 
 namespace SOLNOTEC.Devices

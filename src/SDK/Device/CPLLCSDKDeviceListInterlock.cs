@@ -6,10 +6,8 @@ using Crestron.SimplSharp;                          	// For Basic SIMPL# Classes
 using Newtonsoft.Json;                              	// For JsonConvert
 using Newtonsoft.Json.Linq;                         	// For JArray, JObject
 
-using SOLNOTEC.MyHelper;
 using SOLNOTEC.SDK.UI;
 using SOLNOTEC.SDK.Extension;
-using SOLNOTEC.SDK.Capabilities.Controller;
 
 namespace SOLNOTEC.SDK.Device
 {

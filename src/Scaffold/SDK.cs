@@ -116,7 +116,8 @@ namespace SOLNOTEC.SDK.Platform
         public DriverControllerCreationArgs getArgs() { throw null; }
         public DriverImplementationResources getResources() { throw null; }
         protected static readonly string stepCredentials = null, stepSelections = null, stepRaw = null;
-        protected object MCSirens, MCValves;
+        /// Categories handed to the paired switches of sirens and valves.
+        protected DeviceUxCategory? MCSirens = DeviceUxCategory.Siren, MCValves = DeviceUxCategory.Valve;
         public bool useNativeShades { get; set; }
         public DataDrivenConfigurationController ConfigurationController { get; set; }
         protected virtual void handleDebug() { }

@@ -69,7 +69,7 @@ namespace SOLNOTEC.SDK.Platform
     public class CPLLCSDKPairedBinarySensor : CPLLCSDKPlatformExtension
     { public CPLLCSDKPairedBinarySensor(CPLLCSDKPlatform owner, SOLNOTECRelayDevice device, bool testing, string textOn, string textOff) : base(owner, null) { } }
     public class CPLLCSDKPairedSwitch : CPLLCSDKPlatformExtension
-    { public CPLLCSDKPairedSwitch(CPLLCSDKPlatform owner, SOLNOTECRelayDevice device, bool testing, object category, object fifth, object sixth, object seventh, object eighth, object ninth, bool tenth) : base(owner, null) { } }
+    { public CPLLCSDKPairedSwitch(CPLLCSDKPlatform owner, SOLNOTECRelayDevice device, bool testing, DeviceUxCategory? category, object fifth, object sixth, object seventh, object eighth, object ninth, bool tenth) : base(owner, null) { } }
     public class CPLLCSDKPairedOutlet : CPLLCSDKPlatformExtension
     { public CPLLCSDKPairedOutlet(CPLLCSDKPlatform owner, SOLNOTECRelayDevice device, bool testing) : base(owner, null) { } }
     public class CPLLCSDKPairedButtonList : CPLLCSDKPlatformExtension

@@ -17,7 +17,7 @@ namespace Crestron.DeviceDrivers.SDK
 }
 namespace Crestron.DeviceDrivers.EntityModel
 {
-    public enum DeviceUxCategory { }
+    public enum DeviceUxCategory { Unknown, Light, Lock, GarageDoor, Shade, Cover, Fan, Thermostat, ButtonList, Sensor, MediaPlayer, BinarySensor, Switch, Outlet, Siren, Valve }
 }
 namespace Crestron.DeviceDrivers.EntityModel.Data
 {

@@ -1359,7 +1359,7 @@ namespace SOLNOTEC.Devices
                     ISmartThingsDevice last;
                     // The previous scenes device is looked up by the location ID and kept live, so
                     // a failed read does not mark it unavailable.
-                    lock (this.Devices) last = this.Devices.Values.FirstOrDefault(x => x.DeviceId == l.id());
+                    lock (this.Devices) last = this.Devices.Values.FirstOrDefault(x => (x as SmartThingsScenes)?.LocationId == l.id());
                     if (last != null) live.Add(last.DeviceId);  //Keep the previous scenes when reading fails.
                 }
                 else if (scenes.Count != 0)

@@ -59,10 +59,10 @@ namespace SOLNOTEC.Devices
 
 		public static double convert(double value, string unit, bool centigrade)
 		{
-			// The unit names the target: cTempUnitF with centigrade false turns 20 into 68.0;
+			// The unit names the source: cTempUnitC with centigrade false turns 20 into 68.0;
 			// results are rounded to one decimal, and any other pairing is returned unchanged.
-			if ((unit == SmartThingsValue.cTempUnitF) && !centigrade) return Math.Round(value * 9.0 / 5.0 + 32.0, 1); // c=>f
-			if ((unit == SmartThingsValue.cTempUnitC) &&  centigrade) return Math.Round((value-32.0) * 5.0 / 9.0, 1); // f=>c
+			if ((unit == SmartThingsValue.cTempUnitC) && !centigrade) return Math.Round(value * 9.0 / 5.0 + 32.0, 1); // c=>f
+			if ((unit == SmartThingsValue.cTempUnitF) &&  centigrade) return Math.Round((value-32.0) * 5.0 / 9.0, 1); // f=>c
 
 			return value;
 		}

@@ -213,7 +213,7 @@ namespace SOLNOTEC.Devices
 			if (isCCT)
 			{
 				// The temperature is clamped by TT2K into the cct range before sending.
-				Owner.command(this, SmartThingsValue.cColorTemperature, "S" + SmartThingsValue.cColorTemperature, new object[]{ TT2K() });
+				Owner.command(this, SmartThingsValue.cColorTemperature, "setColorTemperature", new object[]{ TT2K() });
 			}
 		}
 
@@ -230,7 +230,7 @@ namespace SOLNOTEC.Devices
 				{
 					// set cct first then brightness
 
-					Owner.command(this, SmartThingsValue.cColorTemperature, "S" + SmartThingsValue.cColorTemperature, new object[]{ TT2K() });
+					Owner.command(this, SmartThingsValue.cColorTemperature, "setColorTemperature", new object[]{ TT2K() });
 
 					if (isDimmable)
 					{

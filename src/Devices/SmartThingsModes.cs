@@ -175,7 +175,7 @@ namespace SOLNOTEC.Devices
                 }
 
                 setCurrentId(modeId);
-                setCurrentName(list[index].Value);
+                setCurrentName(list[index].Key);
                 current     = index;
                 return index;
             }
@@ -243,11 +243,11 @@ namespace SOLNOTEC.Devices
             // while setMode runs already finds it. The call itself is made outside both locks.
             lock (pressLock)
             {
-                pressedModeId  = value.Key;
+                pressedModeId  = value.Value;
                 pressedTimestamp = DateTime.UtcNow;
             }
 
-            Owner.setMode(LocationId, value.Key);
+            Owner.setMode(LocationId, value.Value);
         }
         #endregion
     }

@@ -135,9 +135,9 @@ namespace SOLNOTEC.Devices
 		/// </summary>
 		public static string[] kindOf(SmartThingsState state)
 		{
-			// Rows are tried in declaration order, and each row's first two entries go to the
-			// two-argument has, so an earlier row wins when several match.
-			return Kinds.FirstOrDefault(s => state.has(s[0], s[1]));
+			// Rows are tried in declaration order, and a row matches when the state's component
+			// has the row's capability, so an earlier row wins when several match.
+			return Kinds.FirstOrDefault(s => state.has(s[0]));
 		}
 
 		// ! SOLNOTECBaseDevice ! //

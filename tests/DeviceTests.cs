@@ -52,7 +52,8 @@ namespace SOLNOTEC.Tests
         // from the state. The link is in Fahrenheit.
         public static TheoryData<string, Type, Func<ISmartThingsDevice, object>, object> Typed = new()
         {
-            { MainWith(Cap(al.mb(-1642790178), "thermostatMode:{value:'heat'},temperature:{value:20,unit:'C'}")),
+            // A 20 C reading shows as 68 on the Fahrenheit link.
+            { MainWith(Cap(al.mb(-1642790178), "temperature:{value:20,unit:'C'}")),
                 typeof(SmartThingsThermostat), d => ((SmartThingsThermostat)d).currentTemp, 68.0 },
             { MainWith(Cap(al.mb(-1642790093)), V("lock", "locked")), typeof(SmartThingsLock), d => ((SmartThingsLock)d).state, SOLNOTECMoveState.closed },
             { MainWith(Cap(al.mb(-1642790082)), V("windowShade", "partially open"), V("windowShadeLevel", 30)),

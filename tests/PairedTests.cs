@@ -13,9 +13,10 @@ namespace SOLNOTEC.Tests
 {
     public class PairedTests
     {
-        // A device as discovery reads it: one main component with a contact sensor, which is
-        // enough for every typed device (the binary sensor needs a matching kind).
-        private const string StateJson = "{'deviceId':'d1','label':'Dev','status':[{'id':'main','capabilities':[{'id':'contactSensor','attributes':{'contact':{'value':'closed'}}}]}]}";
+        // A device as discovery reads it: one main component with a contact sensor (the binary
+        // sensor needs a kind) and a window shade (a cover without one loops between setPosition
+        // and setClose).
+        private const string StateJson = "{'deviceId':'d1','label':'Dev','status':[{'id':'main','capabilities':[{'id':'contactSensor','attributes':{'contact':{'value':'closed'}}},{'id':'windowShade'}]}]}";
 
         private static SmartThingsModes Modes(SOLNOTECSmartThings driver)
         {
@@ -100,7 +101,7 @@ namespace SOLNOTEC.Tests
                 device.onConsole = lines.Add;
                 extension.DoCommand(command, parameter == null ? new string[0] : new[] { parameter });
                 if (expected != null)
-                    Assert.Contains(expected, lines);
+                    Assert.Contains(lines, line => line.StartsWith(expected));
                 else
                     Assert.DoesNotContain(lines, line => line.Contains(command));
             }

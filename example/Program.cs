@@ -1,7 +1,8 @@
 /*
  * Does the host's part and no more: creates the platform, prints the steps and items it declared,
  * applies the step and key=value pairs given on the command line (Evaluate, or Save with --save),
- * prints the errors per field and the values shown afterwards, then disposes the platform.
+ * prints the errors per field and the step's values as they are afterwards, then disposes the
+ * platform.
  * Usage: Example [--save] [stepId key=value ...]
  */
 using Crestron.DeviceDrivers.EntityModel.Data;
@@ -19,7 +20,8 @@ public static class Program
         var platform = new Platform(new DriverControllerCreationArgs(), new DriverImplementationResources());
         DataDrivenConfigurationController controller = platform.ConfigurationController;
         ConfigurationDefinition definition = controller.Args.Definition;
-        print(definition);
+        foreach (string step in definition.Steps)
+            print(definition, step);
 
         bool save = args.Contains("--save");
         string[] rest = args.Where(a => a != "--save").ToArray();
@@ -42,18 +44,15 @@ public static class Program
             else
                 foreach (KeyValuePair<string, string> error in errors.Errors)
                     Console.WriteLine("error " + error.Key + ": " + error.Value);
-            print(definition);
+            print(definition, rest[0]);
         }
         platform.Dispose();
     }
 
-    private static void print(ConfigurationDefinition definition)
+    private static void print(ConfigurationDefinition definition, string step)
     {
-        foreach (string step in definition.Steps)
-        {
-            Console.WriteLine("step " + step);
-            foreach (ConfigurationItem item in definition.Items.Where(i => i.StepId == step))
-                Console.WriteLine("  " + item.Key + " (" + (item.Label ?? "hidden") + ") = " + item.Value?.Value);
-        }
+        Console.WriteLine("step " + step);
+        foreach (ConfigurationItem item in definition.Items.Where(i => i.StepId == step))
+            Console.WriteLine("  " + item.Key + " (" + (item.Label ?? "hidden") + ") = " + item.Value?.Value);
     }
 }

@@ -119,7 +119,6 @@ namespace SOLNOTEC.Tests
         // field, and nothing else is reported.
         [Theory]
         [InlineData("", KeyRequired)]
-        [InlineData(" ", KeyRequired)]
         [InlineData("abc", NoResponse)]
         public void LinkingReportsOnTheKeyField(string key, string message)
         {

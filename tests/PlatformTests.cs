@@ -3,12 +3,15 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Crestron.DeviceDrivers.EntityModel;
 using Crestron.DeviceDrivers.EntityModel.Data;
 using Crestron.DeviceDrivers.SDK;
 using Crestron.DeviceDrivers.SDK.EntityModel;
+using Newtonsoft.Json.Linq;
 using SOLNOTEC.BaseClass;
+using SOLNOTEC.Devices;
 using SOLNOTEC.License;
 using SOLNOTEC.SDK.Platform;
 using SOLNOTEC.SDK.SmartThings.Platform;
@@ -64,6 +67,12 @@ namespace SOLNOTEC.Tests
             var pair = new TestExtension(platform, device.ID) { UxCategory = DeviceUxCategory.Fan };
             platform.establishPairedDevice(pair, device, pair.UxCategory);
             return pair;
+        }
+
+        // A device's state as discovery reads it: one main component with the given capability.
+        public static SmartThingsState State(string id, string capability)
+        {
+            return SmartThingsState.parse(JObject.Parse("{'deviceId':'" + id + "','label':'" + id + "','status':[{'id':'main','capabilities':[" + capability + "]}]}"));
         }
 
         public static bool WaitFor(Func<bool> condition)
@@ -235,28 +244,35 @@ namespace SOLNOTEC.Tests
             }
         }
 
-        // The step-two options take effect on a Save only; a Save that changes them pairs every
-        // device again, and a device they now leave out is disposed and removed from the host. A
-        // Save with the same options pairs nothing again.
+        // The step-two options take effect on a Save only. A Save that changes them pairs every
+        // device the driver announced again: without native shades a shade pairs as a cover, and
+        // without native fans a fan is dropped, also at the host. A Save that changes nothing
+        // pairs nothing again.
         [Theory]
-        [InlineData(HostAction.Evaluate, false, 0)]
-        [InlineData(HostAction.Save, true, 1)]
-        public void OptionsChangedOnSavePairAgain(HostAction action, bool removed, int cleanups)
+        [InlineData(HostAction.Evaluate, DeviceUxCategory.Shade, true)]
+        [InlineData(HostAction.Save, DeviceUxCategory.Cover, false)]
+        public void OptionsChangedOnSavePairAgain(HostAction action, DeviceUxCategory category, bool hasFan)
         {
             var resources = new DriverImplementationResources();
             Platform platform = Host.Create(resources);
             try
             {
-                var fan = new SOLNOTECFanDevice { ID = "fan" };
-                Assert.False(platform.filterPairedDevice(fan));
-                TestExtension pair = Host.Pair(platform, fan);
-                Host.Apply(platform, HostAction.Save, "selections", ("nativeFans", true));
-                Host.Apply(platform, action, "selections", ("nativeFans", false), ("nativeShades", false));
-                Assert.Equal(removed, platform.filterPairedDevice(fan));
-                Assert.Equal(!removed, platform.useNativeShades);
-                Assert.Equal(removed, platform.pairedDevice(fan) == null);
-                Assert.Equal(removed, !resources.PairedDevices.ContainsKey("fan"));
-                Assert.Equal(cleanups, pair.Cleanups);
+                // The first linking pass creates the driver, whose callbacks the cloud would call.
+                Host.Apply(platform, HostAction.Evaluate, "credentials");
+                var driver = (SOLNOTECSmartThings)typeof(Platform).GetField("_driver", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform);
+                var shade = new SmartThingsCover(driver, Host.State("c1", "{'id':'windowShade'}"));
+                var fan = new SmartThingsFan(driver, Host.State("f1", "{'id':'fanSpeed','attributes':{'fanSpeed':{'value':2}}}"));
+                driver.onAdd(shade);
+                driver.onAdd(fan);
+                object first = resources.PairedDevices[shade.ID].Extension;
+                Assert.Equal(DeviceUxCategory.Shade, resources.PairedDevices[shade.ID].Category);
+                Host.Apply(platform, HostAction.Save, "selections", ("nativeShades", true));
+                Assert.Same(first, platform.pairedDevice(shade));
+                Host.Apply(platform, action, "selections", ("nativeShades", false), ("nativeFans", false));
+                Assert.Equal(category, resources.PairedDevices[shade.ID].Category);
+                Assert.Same(resources.PairedDevices[shade.ID].Extension, platform.pairedDevice(shade));
+                Assert.Equal(hasFan, resources.PairedDevices.ContainsKey(fan.ID));
+                Assert.Equal(hasFan, platform.pairedDevice(fan) != null);
             }
             finally
             {
@@ -304,7 +320,9 @@ namespace SOLNOTEC.Tests
                 var pair = new PlatformPair("door", "CPLLCSDKPairedLock");
                 Assert.Equal(("door", "CPLLCSDKPairedLock"), (pair.Key, pair.Object));
                 var door = new SOLNOTECLockDevice { ID = "door" };
-                Assert.IsType<CPLLCSDKPairedLock>(PlatformPair.CreatePairedObject(pair.Object, platform, door, true));
+                var paired = Assert.IsType<CPLLCSDKPairedLock>(PlatformPair.CreatePairedObject(pair.Object, platform, door, true));
+                Assert.Same(door, paired.Device);
+                Assert.True(paired.isTesting);
                 Assert.Null(PlatformPair.CreatePairedObject("CPLLCSDKPairedNone", platform, door));
             }
             finally

@@ -24,7 +24,7 @@ namespace SOLNOTEC.SDK.Extension
         protected SOLNOTECPolling polling;
         /// <summary>
         /// The ID is the controller ID, and the name and code of the theme until a subclass sets
-        /// its own.
+        /// its own. The args and resources are kept by the platform, which hands them on.
         /// </summary>
         public CPLLCSDKExtensionBase(DriverControllerCreationArgs args, DriverImplementationResources resources, string id)
         {

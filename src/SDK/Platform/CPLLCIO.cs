@@ -40,6 +40,9 @@ namespace SOLNOTEC.SDK.Platform
             this.Args = new ConfigurationArgs(definition);
         }
         public Action<string> onConsole;
+        /// <summary>
+        /// Set by the platform; the IO catches no exception of its own, so its callers report them.
+        /// </summary>
         public Action<string, Exception> onException;
         public ConfigurationArgs Args { get; }
         public DataDrivenConfigurationController ConfigurationController { get; set; }

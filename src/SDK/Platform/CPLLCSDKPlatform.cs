@@ -54,13 +54,15 @@ namespace SOLNOTEC.SDK.Platform
             this.args = args;
             this.resources = resources;
             this.Theme = new ExtensionTheme(name, code);
-            this.useNativeShades = true;
             this.debug = new SOLNOTECDebugSwitch(this.GetType().Assembly, device.Name, false);
             this.debug.onException = this.onException;
             this.debug.onChanged = state => this.handleDebug();
             this.debug.Start();
         }
-        public bool useNativeShades { get; set; }
+        /// <summary>
+        /// Covers other than garage doors pair as shades; a step-two option, on by default.
+        /// </summary>
+        public bool useNativeShades { get; set; } = true;
         public DataDrivenConfigurationController ConfigurationController { get; set; }
         public DriverControllerCreationArgs getArgs()
         {

@@ -23,11 +23,11 @@ namespace SOLNOTEC.Tests
 {
     // An extension as the platform pairs it, counting what reaches it. Its cleanup is a
     // disposeWrapper and it polls, so disposing and disconnecting have something to end.
-    public class TestExtension : CPLLCSDKPlatformExtension
+    public class CountingExtension : CPLLCSDKPlatformExtension
     {
         public int Cleanups, Updates;
         public SOLNOTECBaseDevice Device;
-        public TestExtension(CPLLCSDKPlatform owner, string id) : base(owner, id)
+        public CountingExtension(CPLLCSDKPlatform owner, string id) : base(owner, id)
         {
             this.disposeWrapper = () => this.Cleanups++;
             this.polling = new SOLNOTECPolling();
@@ -38,7 +38,7 @@ namespace SOLNOTEC.Tests
         public override void updateDevice(SOLNOTECBaseDevice device) { this.Device = device; }
     }
 
-    public static class Host
+    public static class PlatformHost
     {
         public static Platform Create(DriverImplementationResources resources = null)
         {
@@ -62,9 +62,9 @@ namespace SOLNOTEC.Tests
             return platform.ConfigurationController.Args.Definition.Items.Single(i => i.Key == key).Value?.Value;
         }
 
-        public static TestExtension Pair(Platform platform, SOLNOTECBaseDevice device)
+        public static CountingExtension Pair(Platform platform, SOLNOTECBaseDevice device)
         {
-            var pair = new TestExtension(platform, device.ID) { UxCategory = DeviceUxCategory.Fan };
+            var pair = new CountingExtension(platform, device.ID) { UxCategory = DeviceUxCategory.Fan };
             platform.establishPairedDevice(pair, device, pair.UxCategory);
             return pair;
         }
@@ -98,7 +98,7 @@ namespace SOLNOTEC.Tests
         [Fact]
         public void HostCreatesPlatformWithTwoSteps()
         {
-            Platform platform = Host.Create();
+            Platform platform = PlatformHost.Create();
             try
             {
                 ConfigurationDefinition definition = platform.ConfigurationController.Args.Definition;
@@ -112,9 +112,9 @@ namespace SOLNOTEC.Tests
                 Assert.Equal(new[] { "savedAppId", "savedClientId", "savedClientSecret", "savedApiBase", "savedAppKey", "savedToken", "savedCredentials", "savedLoginMode" },
                     keys("credentials", ConfigurationItemKind.Hidden));
                 Assert.Equal(new[] { "learnMore", "asLights", "nativeShades", "nativeFans", "nativeSensors", "tempScale" }, keys("selections", ConfigurationItemKind.Text));
-                Assert.Equal("about:blank", Host.Kept(platform, "signIn"));
-                Assert.Equal("", Host.Kept(platform, "appKey"));
-                Assert.Equal(true, Host.Kept(platform, "nativeShades"));
+                Assert.Equal("about:blank", PlatformHost.Kept(platform, "signIn"));
+                Assert.Equal("", PlatformHost.Kept(platform, "appKey"));
+                Assert.Equal(true, PlatformHost.Kept(platform, "nativeShades"));
                 Assert.True(platform.useNativeShades);
             }
             finally
@@ -131,12 +131,12 @@ namespace SOLNOTEC.Tests
         [InlineData("abc", NoResponse)]
         public void LinkingReportsOnTheKeyField(string key, string message)
         {
-            Platform platform = Host.Create();
+            Platform platform = PlatformHost.Create();
             try
             {
-                ConfigurationItemErrors errors = Host.Apply(platform, HostAction.Evaluate, "credentials", ("appKey", key));
-                Assert.Equal(new Dictionary<string, string> { ["appKey"] = message }, Host.Errors(errors));
-                Assert.Equal("", Host.Kept(platform, "savedAppKey"));
+                ConfigurationItemErrors errors = PlatformHost.Apply(platform, HostAction.Evaluate, "credentials", ("appKey", key));
+                Assert.Equal(new Dictionary<string, string> { ["appKey"] = message }, PlatformHost.Errors(errors));
+                Assert.Equal("", PlatformHost.Kept(platform, "savedAppKey"));
             }
             finally
             {
@@ -150,17 +150,17 @@ namespace SOLNOTEC.Tests
         [Fact]
         public void SavedValuesAreKeptForTheNextPass()
         {
-            Platform platform = Host.Create();
+            Platform platform = PlatformHost.Create();
             try
             {
-                ConfigurationItemErrors errors = Host.Apply(platform, HostAction.Evaluate, "credentials",
+                ConfigurationItemErrors errors = PlatformHost.Apply(platform, HostAction.Evaluate, "credentials",
                     ("savedClientId", "client"), ("savedApiBase", "https://api.smartthings.com"));
-                Assert.Equal(new Dictionary<string, string> { ["credentials"] = "api token missing or expired" }, Host.Errors(errors));
-                Assert.Equal("false", Host.Kept(platform, "savedLoginMode"));
-                errors = Host.Apply(platform, HostAction.Save, "credentials", ("relogin", true));
-                Assert.Equal(new[] { "credentials" }, Host.Errors(errors).Keys);
-                Assert.Equal("true", Host.Kept(platform, "savedLoginMode"));
-                Assert.Equal("client", Host.Kept(platform, "savedClientId"));
+                Assert.Equal(new Dictionary<string, string> { ["credentials"] = "api token missing or expired" }, PlatformHost.Errors(errors));
+                Assert.Equal("false", PlatformHost.Kept(platform, "savedLoginMode"));
+                errors = PlatformHost.Apply(platform, HostAction.Save, "credentials", ("relogin", true));
+                Assert.Equal(new[] { "credentials" }, PlatformHost.Errors(errors).Keys);
+                Assert.Equal("true", PlatformHost.Kept(platform, "savedLoginMode"));
+                Assert.Equal("client", PlatformHost.Kept(platform, "savedClientId"));
             }
             finally
             {
@@ -181,12 +181,12 @@ namespace SOLNOTEC.Tests
         [InlineData(HostAction.Save, "raw", false)]
         public void WhichPassesLink(HostAction action, string step, bool links)
         {
-            Platform platform = Host.Create();
+            Platform platform = PlatformHost.Create();
             try
             {
-                ConfigurationItemErrors errors = Host.Apply(platform, action, step);
+                ConfigurationItemErrors errors = PlatformHost.Apply(platform, action, step);
                 Assert.Equal(step == "raw", errors == null);
-                Assert.Equal(links, errors != null && Host.Errors(errors).ContainsKey("appKey"));
+                Assert.Equal(links, errors != null && PlatformHost.Errors(errors).ContainsKey("appKey"));
             }
             finally
             {
@@ -200,14 +200,14 @@ namespace SOLNOTEC.Tests
         [Fact]
         public void ErrorsAreHandedBackOnceAndStatusShowsOnKey()
         {
-            Platform platform = Host.Create();
+            Platform platform = PlatformHost.Create();
             try
             {
-                Assert.Equal(new[] { "appKey" }, Host.Errors(Host.Apply(platform, HostAction.Evaluate, "credentials")).Keys);
-                Assert.Empty(Host.Errors(Host.Apply(platform, HostAction.Save, "other")));
+                Assert.Equal(new[] { "appKey" }, PlatformHost.Errors(PlatformHost.Apply(platform, HostAction.Evaluate, "credentials")).Keys);
+                Assert.Empty(PlatformHost.Errors(PlatformHost.Apply(platform, HostAction.Save, "other")));
                 platform.invalidOption("status", "stream lost");
-                Assert.Equal(new Dictionary<string, string> { ["appKey"] = "stream lost" }, Host.Errors(Host.Apply(platform, HostAction.Evaluate, "credentials")));
-                Assert.Empty(Host.Errors(Host.Apply(platform, HostAction.Save, "other")));
+                Assert.Equal(new Dictionary<string, string> { ["appKey"] = "stream lost" }, PlatformHost.Errors(PlatformHost.Apply(platform, HostAction.Evaluate, "credentials")));
+                Assert.Empty(PlatformHost.Errors(PlatformHost.Apply(platform, HostAction.Save, "other")));
             }
             finally
             {
@@ -221,12 +221,12 @@ namespace SOLNOTEC.Tests
         public void PairingKeepsOneExtensionPerDevice()
         {
             var resources = new DriverImplementationResources();
-            Platform platform = Host.Create(resources);
+            Platform platform = PlatformHost.Create(resources);
             try
             {
                 var fan = new SOLNOTECFanDevice { ID = "fan" };
-                TestExtension first = Host.Pair(platform, fan);
-                TestExtension second = Host.Pair(platform, fan);
+                CountingExtension first = PlatformHost.Pair(platform, fan);
+                CountingExtension second = PlatformHost.Pair(platform, fan);
                 Assert.Equal((1, 0), (first.Cleanups, second.Cleanups));
                 Assert.Same(second, platform.pairedDevice(fan));
                 Assert.Same(second, resources.PairedDevices["fan"].Extension);
@@ -254,21 +254,21 @@ namespace SOLNOTEC.Tests
         public void OptionsChangedOnSavePairAgain(HostAction action, DeviceUxCategory category, bool hasFan)
         {
             var resources = new DriverImplementationResources();
-            Platform platform = Host.Create(resources);
+            Platform platform = PlatformHost.Create(resources);
             try
             {
                 // The first linking pass creates the driver, whose callbacks the cloud would call.
-                Host.Apply(platform, HostAction.Evaluate, "credentials");
+                PlatformHost.Apply(platform, HostAction.Evaluate, "credentials");
                 var driver = (SOLNOTECSmartThings)typeof(Platform).GetField("_driver", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform);
-                var shade = new SmartThingsCover(driver, Host.State("c1", "{'id':'windowShade'}"));
-                var fan = new SmartThingsFan(driver, Host.State("f1", "{'id':'fanSpeed','attributes':{'fanSpeed':{'value':2}}}"));
+                var shade = new SmartThingsCover(driver, PlatformHost.State("c1", "{'id':'windowShade'}"));
+                var fan = new SmartThingsFan(driver, PlatformHost.State("f1", "{'id':'fanSpeed','attributes':{'fanSpeed':{'value':2}}}"));
                 driver.onAdd(shade);
                 driver.onAdd(fan);
                 object first = resources.PairedDevices[shade.ID].Extension;
                 Assert.Equal(DeviceUxCategory.Shade, resources.PairedDevices[shade.ID].Category);
-                Host.Apply(platform, HostAction.Save, "selections", ("nativeShades", true));
+                PlatformHost.Apply(platform, HostAction.Save, "selections", ("nativeShades", true));
                 Assert.Same(first, platform.pairedDevice(shade));
-                Host.Apply(platform, action, "selections", ("nativeShades", false), ("nativeFans", false));
+                PlatformHost.Apply(platform, action, "selections", ("nativeShades", false), ("nativeFans", false));
                 Assert.Equal(category, resources.PairedDevices[shade.ID].Category);
                 Assert.Same(resources.PairedDevices[shade.ID].Extension, platform.pairedDevice(shade));
                 Assert.Equal(hasFan, resources.PairedDevices.ContainsKey(fan.ID));
@@ -285,10 +285,10 @@ namespace SOLNOTEC.Tests
         [Fact]
         public void ExtensionBaseFollowsItsPlatform()
         {
-            Platform platform = Host.Create();
+            Platform platform = PlatformHost.Create();
             try
             {
-                var pair = new TestExtension(platform, "x");
+                var pair = new CountingExtension(platform, "x");
                 Assert.True(pair.isLicensed && pair.isEnabled && pair.isPolling);
                 pair.onLicenseStateChanged(false);
                 Assert.False(pair.isLicensed || pair.isEnabled);
@@ -314,7 +314,7 @@ namespace SOLNOTEC.Tests
         [Fact]
         public void PlatformPairBuildsTheNamedExtension()
         {
-            Platform platform = Host.Create();
+            Platform platform = PlatformHost.Create();
             try
             {
                 var pair = new PlatformPair("door", "CPLLCSDKPairedLock");
@@ -336,13 +336,13 @@ namespace SOLNOTEC.Tests
         [Fact]
         public void DisposeEndsExtensionsAndLinking()
         {
-            Platform platform = Host.Create();
-            Host.Apply(platform, HostAction.Evaluate, "credentials");
-            TestExtension pair = Host.Pair(platform, new SOLNOTECFanDevice { ID = "fan" });
+            Platform platform = PlatformHost.Create();
+            PlatformHost.Apply(platform, HostAction.Evaluate, "credentials");
+            CountingExtension pair = PlatformHost.Pair(platform, new SOLNOTECFanDevice { ID = "fan" });
             platform.Dispose();
             Assert.Equal(1, pair.Cleanups);
             Assert.False(pair.isPolling);
-            Assert.Empty(Host.Errors(Host.Apply(platform, HostAction.Evaluate, "credentials")));
+            Assert.Empty(PlatformHost.Errors(PlatformHost.Apply(platform, HostAction.Evaluate, "credentials")));
         }
     }
 
@@ -357,16 +357,16 @@ namespace SOLNOTEC.Tests
         public void DebuggingFollowsTheSwitch()
         {
             string flag = Path.Combine(AppContext.BaseDirectory, R.debug, typeof(Platform).Assembly.GetName().Name);
-            Platform platform = Host.Create();
+            Platform platform = PlatformHost.Create();
             try
             {
-                TestExtension pair = Host.Pair(platform, new SOLNOTECFanDevice { ID = "fan" });
+                CountingExtension pair = PlatformHost.Pair(platform, new SOLNOTECFanDevice { ID = "fan" });
                 Assert.False(platform.isDebugging() || platform.onConsole != null || pair.isTesting);
                 File.WriteAllText(flag, string.Empty);
-                Assert.True(Host.WaitFor(() => platform.isDebugging() && pair.isTesting));
+                Assert.True(PlatformHost.WaitFor(() => platform.isDebugging() && pair.isTesting));
                 Assert.NotNull(platform.onConsole);
                 File.Delete(flag);
-                Assert.True(Host.WaitFor(() => !platform.isDebugging() && !pair.isTesting));
+                Assert.True(PlatformHost.WaitFor(() => !platform.isDebugging() && !pair.isTesting));
                 Assert.Null(platform.onConsole);
             }
             finally

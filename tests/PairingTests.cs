@@ -35,7 +35,7 @@ namespace SOLNOTEC.Tests
             return SmartThingsState.parse(JObject.Parse("{deviceId:'" + id + "',label:'" + id + "',status:[" + string.Join(",", components) + "]}"));
         }
 
-        private static string Main(params string[] capabilities)
+        private static string MainComponent(params string[] capabilities)
         {
             return "{id:'main',capabilities:[" + string.Join(",", capabilities) + "]}";
         }
@@ -67,18 +67,18 @@ namespace SOLNOTEC.Tests
         // Job 5: each kind is paired with the extension it needs, in the category the host shows.
         public static TheoryData<string, System.Type, DeviceUxCategory> Kinds = new()
         {
-            { Main(Cap(al.mb(-1642789950)), Cap("switch", "switch:{value:'on'}")), typeof(CPLLCSDKPairedLight), DeviceUxCategory.Light },
-            { Main(Cap(al.mb(-1642790093))), typeof(CPLLCSDKPairedLock), DeviceUxCategory.Lock },
-            { Main(Cap(al.mb(-1642790082)), Cap("door")), typeof(CPLLCSDKPairedEntry), DeviceUxCategory.GarageDoor },
-            { Main(Cap(al.mb(-1642790082)), Cap("windowShade")), typeof(CPLLCSDKPairedShade), DeviceUxCategory.Shade },
-            { Main(Cap(al.mb(-1642789999))), typeof(CPLLCSDKPairedFan), DeviceUxCategory.Fan },
-            { Main(Cap(al.mb(-1642790178))), typeof(CPLLCSDKPairedHVAC), DeviceUxCategory.Thermostat },
-            { Main() + "," + Buttons(2), typeof(CPLLCSDKPairedButtonList), DeviceUxCategory.ButtonList },
-            { Main(Cap("playbackStatus")), typeof(CPLLCSDKPairedMediaPlayer), DeviceUxCategory.MediaPlayer },
-            { Main(Cap("contactSensor", "contact:{value:'open'}")), typeof(CPLLCSDKPairedBinarySensor), DeviceUxCategory.BinarySensor },
-            { Main(Cap(al.mb(-1642789962)), Cap("valve")), typeof(CPLLCSDKPairedSwitch), DeviceUxCategory.Siren },
-            { Main(Cap(al.mb(-1642789962)), Cap("shade")), typeof(CPLLCSDKPairedSwitch), DeviceUxCategory.Valve },
-            { Main(Cap(al.mb(-1642789962))), typeof(CPLLCSDKPairedSwitch), DeviceUxCategory.Switch },
+            { MainComponent(Cap(al.mb(-1642789950)), Cap("switch", "switch:{value:'on'}")), typeof(CPLLCSDKPairedLight), DeviceUxCategory.Light },
+            { MainComponent(Cap(al.mb(-1642790093))), typeof(CPLLCSDKPairedLock), DeviceUxCategory.Lock },
+            { MainComponent(Cap(al.mb(-1642790082)), Cap("door")), typeof(CPLLCSDKPairedEntry), DeviceUxCategory.GarageDoor },
+            { MainComponent(Cap(al.mb(-1642790082)), Cap("windowShade")), typeof(CPLLCSDKPairedShade), DeviceUxCategory.Shade },
+            { MainComponent(Cap(al.mb(-1642789999))), typeof(CPLLCSDKPairedFan), DeviceUxCategory.Fan },
+            { MainComponent(Cap(al.mb(-1642790178))), typeof(CPLLCSDKPairedHVAC), DeviceUxCategory.Thermostat },
+            { MainComponent() + "," + Buttons(2), typeof(CPLLCSDKPairedButtonList), DeviceUxCategory.ButtonList },
+            { MainComponent(Cap("playbackStatus")), typeof(CPLLCSDKPairedMediaPlayer), DeviceUxCategory.MediaPlayer },
+            { MainComponent(Cap("contactSensor", "contact:{value:'open'}")), typeof(CPLLCSDKPairedBinarySensor), DeviceUxCategory.BinarySensor },
+            { MainComponent(Cap(al.mb(-1642789962)), Cap("valve")), typeof(CPLLCSDKPairedSwitch), DeviceUxCategory.Siren },
+            { MainComponent(Cap(al.mb(-1642789962)), Cap("shade")), typeof(CPLLCSDKPairedSwitch), DeviceUxCategory.Valve },
+            { MainComponent(Cap(al.mb(-1642789962))), typeof(CPLLCSDKPairedSwitch), DeviceUxCategory.Switch },
         };
 
         [Theory, MemberData(nameof(Kinds))]
@@ -103,7 +103,7 @@ namespace SOLNOTEC.Tests
         {
             try
             {
-                var sensor = (CPLLCSDKPairedSensor)this.Announce(this.driver.create(State("m1", Main(Cap("motion", "motion:{value:'active'}")))).Device).Extension;
+                var sensor = (CPLLCSDKPairedSensor)this.Announce(this.driver.create(State("m1", MainComponent(Cap("motion", "motion:{value:'active'}")))).Device).Extension;
                 Assert.Equal(SOLNOTECSensorKind.occupancy, sensor.Icon);
                 var modes = (CPLLCSDKPairedButtonList)this.Announce(this.Modes("[{name:'Home',id:'m1'},{name:'Away',id:'m2'}]")).Extension;
                 var scenes = new SmartThingsScenes(this.driver, "loc", "Home");
@@ -158,14 +158,14 @@ namespace SOLNOTEC.Tests
         {
             try
             {
-                var buttons = (SmartThingsButtons)this.driver.create(State("b1", Main(), Buttons(2)));
+                var buttons = (SmartThingsButtons)this.driver.create(State("b1", MainComponent(), Buttons(2)));
                 var list = ((CPLLCSDKPairedButtonList)this.Announce(buttons).Extension).ButtonList.UIList;
                 buttons.pushed("button2");
                 Assert.Equal(1, list.Pressed);
                 List<string[]> shown = list.Items;
-                this.driver.onUpdate(this.driver.create(State("b1", Main(), Buttons(2))).Device);
+                this.driver.onUpdate(this.driver.create(State("b1", MainComponent(), Buttons(2))).Device);
                 Assert.Same(shown, list.Items);
-                this.driver.onUpdate(this.driver.create(State("b1", Main(), Buttons(3))).Device);
+                this.driver.onUpdate(this.driver.create(State("b1", MainComponent(), Buttons(3))).Device);
                 Assert.Equal(new[] { "1", "2", "3" }, list.Items.Select(i => i[0]));
             }
             finally

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -22,17 +21,6 @@ namespace SOLNOTEC.Tests
         private static string FlagFile(bool engineering)
         {
             return Path.Combine(AppContext.BaseDirectory, R.debug, engineering ? R.engineering : Driver.GetName().Name);
-        }
-
-        private static bool WaitFor(Func<bool> condition)
-        {
-            Stopwatch w = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (w.Elapsed > TimeSpan.FromSeconds(10)) return false;
-                Thread.Sleep(10);
-            }
-            return true;
         }
 
         // Job 9: either file flag turns the switch on and, removed, off again; a flag already
@@ -62,9 +50,9 @@ namespace SOLNOTEC.Tests
                         Assert.False(s.isOn);
                         File.WriteAllText(flag, string.Empty);
                     }
-                    Assert.True(WaitFor(() => changes.Count == 1 && s.isOn));
+                    Assert.True(PlatformHost.WaitFor(() => changes.Count == 1 && s.isOn));
                     File.Delete(flag);
-                    Assert.True(WaitFor(() => changes.Count == 2));
+                    Assert.True(PlatformHost.WaitFor(() => changes.Count == 2));
                     Assert.False(s.isOn);
                     Assert.Equal(new[] { true, false }, changes.ToArray());
                 }
@@ -99,9 +87,9 @@ namespace SOLNOTEC.Tests
                     Assert.True(s.isOn);
                     int before = processed;
                     File.WriteAllText(flag, string.Empty);
-                    Assert.True(WaitFor(() => processed == before + 1));
+                    Assert.True(PlatformHost.WaitFor(() => processed == before + 1));
                     File.Delete(flag);
-                    Assert.True(WaitFor(() => processed == before + 2));
+                    Assert.True(PlatformHost.WaitFor(() => processed == before + 2));
                     Assert.True(s.isOn);
                     Assert.Equal(atStart ? new bool[0] : new[] { true }, changes.ToArray());
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SOLNOTEC.BaseClass;
@@ -36,16 +35,6 @@ namespace SOLNOTEC.Tests
         // The console line of SOLNOTECSmartThings.command for one device command.
         static string Command(string capability, string command) =>
             al.mb(-1642790619) + "d1" + al.mb(-1642784993) + capability + al.mb(-1642790587) + command;
-
-        static void Wait(Func<bool> done)
-        {
-            var end = DateTime.UtcNow.AddSeconds(20);
-            while (!done())
-            {
-                Assert.True(DateTime.UtcNow < end, "timed out");
-                Thread.Sleep(20);
-            }
-        }
 
         // Job 3: create picks the type by the capabilities (the link's own capability IDs are
         // hidden strings, so the data names them through al), and the device reads its values
@@ -100,7 +89,7 @@ namespace SOLNOTEC.Tests
                 light.I = 0.5;
                 light.setI();
                 Assert.Contains(Command("switchLevel", "setLevel"), console);
-                Wait(() => console.Contains(al.mb(-1642790446)) && errors.Contains(al.mb(-1642787215)));
+                Assert.True(PlatformHost.WaitFor(() => console.Contains(al.mb(-1642790446)) && errors.Contains(al.mb(-1642787215))));
             }
             finally
             {

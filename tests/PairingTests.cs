@@ -97,7 +97,7 @@ namespace SOLNOTEC.Tests
         }
 
         // A measure sensor pairs with the icon of its kind; modes and scenes of a location pair as
-        // button lists, the modes showing their names.
+        // button lists, showing the names of the modes and scenes.
         [Fact]
         public void SensorsTakeTheirIconAndLocationsTheirLists()
         {
@@ -107,10 +107,10 @@ namespace SOLNOTEC.Tests
                 Assert.Equal(SOLNOTECSensorKind.occupancy, sensor.Icon);
                 var modes = (CPLLCSDKPairedButtonList)this.Announce(this.Modes("[{name:'Home',id:'m1'},{name:'Away',id:'m2'}]")).Extension;
                 var scenes = new SmartThingsScenes(this.driver, "loc", "Home");
-                scenes.take(new List<JObject> { JObject.Parse("{sceneId:'s1',sceneName:'Movie'}") });
+                scenes.take(new List<JObject> { JObject.Parse("{sceneId:'s1',sceneName:'Movie'}"), JObject.Parse("{sceneId:'s2',sceneName:'Bed'}") });
                 var scene = (CPLLCSDKPairedButtonList)this.Announce(scenes).Extension;
                 Assert.Equal(new[] { "Home", "Away" }, modes.ButtonList.UIList.Items.Select(i => i[0]));
-                Assert.Single(scene.ButtonList.UIList.Items);
+                Assert.Equal(new[] { "Movie", "Bed" }, scene.ButtonList.UIList.Items.Select(i => i[0]));
             }
             finally
             {

@@ -1051,9 +1051,9 @@ namespace SOLNOTEC.Devices
             {
                 return null;
             }
-            // States that parse with an empty DeviceId are skipped, so an empty list means no
-            // usable devices, not a failure.
-            return list.Select(SmartThingsState.parse).Where(x => !String.IsNullOrEmpty(x.DeviceId)).ToList();
+            // Device objects without a deviceId parse to null and are skipped, so an empty list
+            // means no usable devices, not a failure.
+            return list.Select(SmartThingsState.parse).Where(x => !String.IsNullOrEmpty(x?.DeviceId)).ToList();
         }
 
         //Read the modes of one location and its current mode. Null on failure.

@@ -39,7 +39,7 @@ namespace SOLNOTEC.Devices
 
         /// <summary>
         /// Pairs of scene ID (Key) and scene name (Value), the reverse of the mode list's order.
-        /// Names and ToString return the Keys.
+        /// Names and ToString return the Values.
         /// </summary>
         private List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
 
@@ -68,7 +68,7 @@ namespace SOLNOTEC.Devices
 
             lock (locker)
             {
-                names = String.Join(", ", list.Select((x) => x.Key));
+                names = String.Join(", ", list.Select((x) => x.Value));
             }
 
             return String.Format
@@ -86,7 +86,7 @@ namespace SOLNOTEC.Devices
 
             lock (locker)
             {
-                return list.Select((x) => x.Key).ToList();
+                return list.Select((x) => x.Value).ToList();
             }
         }
 

@@ -201,6 +201,19 @@ namespace SOLNOTEC.Tests
             Assert.Equal((position, state), (cover.position, cover.state));
         }
 
+        // A cover with neither the windowShade capability nor a level has no way to move: open
+        // and close send no command and return, instead of handing the request back and forth
+        // with setPosition.
+        [Fact]
+        public void ACoverWithNoWayToMoveSendsNothing()
+        {
+            var console = new ConcurrentQueue<string>();
+            var cover = Owner(console).create(State(MainWith(Cap(al.mb(-1642790082))))).Device;
+            cover.setOpen();
+            cover.setClose();
+            Assert.DoesNotContain(console, line => line.StartsWith(al.mb(-1642790619)));
+        }
+
         // Fan speed: from a fanLevel percentage over three steps, or from fanSpeed, where a speed
         // above 3 gives four steps.
         public static TheoryData<string, double, double> Fans = new()

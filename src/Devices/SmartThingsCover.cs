@@ -157,9 +157,10 @@ namespace SOLNOTEC.Devices
 			{
 				Owner.command(this, SmartThingsValue.cWindowShade, "open");
 			}
-			else
+			else if (hasPosition)
 			{
-				// A shade without the windowShade capability opens by moving to the full position.
+				// A shade without the windowShade capability opens by moving to the full position;
+				// one with no level either has no way to move, so the request is only logged.
 				setPosition(1);
 			}
 		}
@@ -175,7 +176,7 @@ namespace SOLNOTEC.Devices
 			{
 				Owner.command(this, SmartThingsValue.cWindowShade, "close");
 			}
-			else
+			else if (hasPosition)
 			{
 				setPosition(0);
 			}

@@ -168,8 +168,11 @@ namespace SOLNOTEC.Devices
 			get
 			{
 				// An empty label falls back to the name, and a non-main view appends its
-				// component's label, so each component of one device shows its own name.
-				string r = string.IsNullOrEmpty(synced.label) ? synced.name : synced.label;
+				// component's label, so each component of one device shows its own name. Both are
+				// read under the lock, so a take in between cannot mix old and new.
+				string r;
+				lock (synced.sync)
+					r = string.IsNullOrEmpty(synced.label) ? synced.name : synced.label;
 				if (Component == R.main)
 					return r;
 				return r + R.a3 + SmartThingsDevice.label(Component);

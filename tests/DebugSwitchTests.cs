@@ -23,7 +23,7 @@ namespace SOLNOTEC.Tests
             return Path.Combine(AppContext.BaseDirectory, R.debug, engineering ? R.engineering : Driver.GetName().Name);
         }
 
-        // Job 9: either file flag turns the switch on and, removed, off again; a flag already
+        // Either file flag turns the switch on and, removed, off again; a flag already
         // there at Start counts; each change is reported once.
         [Theory]
         [InlineData(false, false)]
@@ -63,7 +63,7 @@ namespace SOLNOTEC.Tests
             }
         }
 
-        // Job 9: on from the start, or by the polled alsoOn (its first poll runs at Start); a flag
+        // On from the start, or by the polled alsoOn (its first poll runs at Start); a flag
         // coming and going then changes nothing and reports nothing.
         [Theory]
         [InlineData(true, false)]

@@ -36,7 +36,7 @@ namespace SOLNOTEC.Tests
         static string Command(string capability, string command) =>
             al.mb(-1642790619) + "d1" + al.mb(-1642784993) + capability + al.mb(-1642790587) + command;
 
-        // Job 3: create picks the type by the capabilities (the link's own capability IDs are
+        // create picks the type by the capabilities (the link's own capability IDs are
         // hidden strings, so the data names them through al), and the device reads its values
         // from the state. The link is in Fahrenheit.
         public static TheoryData<string, Type, Func<ISmartThingsDevice, object>, object> Typed = new()
@@ -68,7 +68,7 @@ namespace SOLNOTEC.Tests
             Assert.Equal(expected, read(device));
         }
 
-        // Job 4: a set method sends a command through Owner.command into the command queue, whose
+        // A set method sends a command through Owner.command into the command queue, whose
         // worker sends it (sendCommand's line) and reports that the hidden request failed. Link
         // builds the queue; its sign-in cannot succeed, so it returns false and keeps the queue.
         [Fact]
@@ -120,7 +120,7 @@ namespace SOLNOTEC.Tests
             Assert.Contains(Command(capability, command), console);
         }
 
-        // Job 7: pressing a mode asks for that mode's ID; the service's report of it (the echo of
+        // Pressing a mode asks for that mode's ID; the service's report of it (the echo of
         // the press) shows the mode's name as current and raises no press. A scene runs its ID.
         [Fact]
         public void PressingAModeSwitchesToItsIdAndShowsItsNameAndASceneRunsItsId()

@@ -25,7 +25,7 @@ namespace SOLNOTEC.Tests
             return modes;
         }
 
-        // Job 12: the interlock list of a list device shows the device's current option, and
+        // The interlock list of a list device shows the device's current option, and
         // follows a mode set on it and a press made at the device.
         [Fact]
         public void InterlockListReportsAndSetsCurrentOption()

@@ -64,7 +64,7 @@ namespace SOLNOTEC.Tests
             return modes;
         }
 
-        // Job 5: each kind is paired with the extension it needs, in the category the host shows.
+        // Each kind is paired with the extension it needs, in the category the host shows.
         public static TheoryData<string, System.Type, DeviceUxCategory> Kinds = new()
         {
             { MainComponent(Cap(al.mb(-1642789950)), Cap("switch", "switch:{value:'on'}")), typeof(CPLLCSDKPairedLight), DeviceUxCategory.Light },
@@ -118,7 +118,7 @@ namespace SOLNOTEC.Tests
             }
         }
 
-        // Job 6: a mode list is resent only when its names change, a mode changed elsewhere reaches
+        // A mode list is resent only when its names change, a mode changed elsewhere reaches
         // the list while the echo of the host's own press within five seconds does not.
         [Fact]
         public void ModeListFollowsNamesAndChangesElsewhere()
@@ -151,7 +151,7 @@ namespace SOLNOTEC.Tests
             }
         }
 
-        // Job 6: a button pushed at the device reaches its list; the list is resent when the count
+        // A button pushed at the device reaches its list; the list is resent when the count
         // of buttons changes, not when an update keeps it.
         [Fact]
         public void ButtonListFollowsPushesAndCount()

@@ -92,7 +92,7 @@ namespace SOLNOTEC.Tests
         private const string KeyRequired = "An application key is required";
         private const string NoResponse = "The application could not be registered, the service did not respond";
 
-        // Job 1: the host creates the platform; step one holds the key, the sign-in link showing
+        // The host creates the platform; step one holds the key, the sign-in link showing
         // about:blank, credentials, sign in again, the API address in development builds only and
         // the hidden saved values; step two the options that decide pairing.
         [Fact]
@@ -123,7 +123,7 @@ namespace SOLNOTEC.Tests
             }
         }
 
-        // Job 2: linking through configuration. An empty key with no saved registration, or a key
+        // Linking through configuration. An empty key with no saved registration, or a key
         // whose registration gets no answer (its requests are hidden strings), fails on the key
         // field, and nothing else is reported.
         [Theory]
@@ -144,7 +144,7 @@ namespace SOLNOTEC.Tests
             }
         }
 
-        // Job 2: a saved registration (as the host restores it) stands in for an empty key;
+        // A saved registration (as the host restores it) stands in for an empty key;
         // linking then stops at the missing token. The login mode it stores is kept by the host,
         // and the next pass reads it: ticking Sign In Again stores the new mode.
         [Fact]
@@ -280,7 +280,7 @@ namespace SOLNOTEC.Tests
             }
         }
 
-        // Job 10: licence state, debugging state and disconnect reach the extension base; dispose
+        // Licence state, debugging state and disconnect reach the extension base; dispose
         // runs its cleanup once however often it is called.
         [Fact]
         public void ExtensionBaseFollowsItsPlatform()
@@ -309,7 +309,7 @@ namespace SOLNOTEC.Tests
             }
         }
 
-        // Job 11: PlatformPair holds a key and an object name, and builds the paired extension a
+        // PlatformPair holds a key and an object name, and builds the paired extension a
         // domain names, or null for an unknown domain.
         [Fact]
         public void PlatformPairBuildsTheNamedExtension()
@@ -331,7 +331,7 @@ namespace SOLNOTEC.Tests
             }
         }
 
-        // Job 13: disposing the platform disposes its extensions once, and a pass after it no
+        // Disposing the platform disposes its extensions once, and a pass after it no
         // longer links.
         [Fact]
         public void DisposeEndsExtensionsAndLinking()

@@ -76,7 +76,7 @@ namespace SOLNOTEC.SDK.SmartThings.Platform
         private readonly object oneLink = new object();
 
         private volatile string _token;     // Most recent token from driver thread
-        private volatile bool _isLinking;    // Connected allows for api calls
+        private volatile bool _isLinked;    // Connected allows for api calls
         private volatile bool _authenticating;  // while registering or signing in, invalid token reports are not echoed
         private volatile bool _isDisposing;
 
@@ -231,7 +231,7 @@ namespace SOLNOTEC.SDK.SmartThings.Platform
                     apiBase = apiBase == string.Empty ? DefaultApiBase : apiBase;
                     // A changed API base forces a fresh link even if the driver was linked.
                     if (apiBase != this._driver.apiBase)
-                        this._isLinking = false;
+                        this._isLinked = false;
                     this._driver.apiBase = apiBase;
                     if (!this._setClient(apiBase)) return;
                     // True only on the first pass after Sign In Again is ticked. Clearing the
@@ -239,7 +239,7 @@ namespace SOLNOTEC.SDK.SmartThings.Platform
                     if (this._removeConnection())
                     {
                         this._onToken(string.Empty);
-                        this._isLinking = false;
+                        this._isLinked = false;
                     }
                     if (!this._checkSignInCredentials()) return;
                     string token = this._tokenToUse();
@@ -249,7 +249,7 @@ namespace SOLNOTEC.SDK.SmartThings.Platform
                         return;
                     }
                     // Already linked and no step above asked for a relink, so nothing more to do.
-                    if (this._isLinking) return;
+                    if (this._isLinked) return;
                     // Marks this thread so an invalid-token report raised inside Link lands on the
                     // credentials field instead of becoming a general error.
                     this._linkingThreadId = Thread.CurrentThread.ManagedThreadId;
@@ -265,7 +265,7 @@ namespace SOLNOTEC.SDK.SmartThings.Platform
                         this._linkingThreadId = -1;
                     }
                     // A dispose that started during Link leaves the platform unlinked.
-                    this._isLinking = linked && !this._isDisposing;
+                    this._isLinked = linked && !this._isDisposing;
                 }
             }
             catch (Exception ex)
@@ -353,7 +353,7 @@ namespace SOLNOTEC.SDK.SmartThings.Platform
                     // first registration they are left to be sent.
                     if (wasRegistered)
                         this.setSavedValue(SavedCredentials, (this.getIO().getString(FieldCredentials) ?? string.Empty).Trim());
-                    this._isLinking = false;
+                    this._isLinked = false;
                     return true;
                 }
             }
@@ -405,7 +405,7 @@ namespace SOLNOTEC.SDK.SmartThings.Platform
                 return false;
             }
             // A successful sign-in forces a fresh link.
-            this._isLinking = false;
+            this._isLinked = false;
             return true;
         }
 
@@ -453,7 +453,7 @@ namespace SOLNOTEC.SDK.SmartThings.Platform
             this.onConsole?.Invoke(Theme.Name + " _onInvalidToken() " + message);
             if (this._authenticating) return;
             this._onToken(string.Empty);
-            this._isLinking = false;
+            this._isLinked = false;
             if (Thread.CurrentThread.ManagedThreadId == this._linkingThreadId)
             {
                 this.invalidOption(FieldCredentials, message);
@@ -600,25 +600,25 @@ namespace SOLNOTEC.SDK.SmartThings.Platform
                     return new CPLLCSDKPairedShade(this, cover, this.isDebugging(), true, cover.hasPosition);
                 return new CPLLCSDKPairedCover(this, cover, this.isDebugging());
             }
-            SmartThingsFan fans = device as SmartThingsFan;
-            if (fans != null)
-                return new CPLLCSDKPairedFan(this, fans, this.isDebugging());
+            SmartThingsFan fan = device as SmartThingsFan;
+            if (fan != null)
+                return new CPLLCSDKPairedFan(this, fan, this.isDebugging());
             SmartThingsThermostat hvac = device as SmartThingsThermostat;
             if (hvac != null)
                 return new CPLLCSDKPairedHVAC(this, hvac, this.isDebugging());
-            SmartThingsButtons cbtn = device as SmartThingsButtons;
-            if (cbtn != null)
+            SmartThingsButtons buttons = device as SmartThingsButtons;
+            if (buttons != null)
             {
                 lock (this._buttons)
                 {
-                    this._buttons[cbtn.ID] = cbtn.Count;
+                    this._buttons[buttons.ID] = buttons.Count;
                 }
-                var pair = new CPLLCSDKPairedButtonList(this, cbtn, Theme.Code + "_raw", null, null, 20, this.isDebugging(), _serializeButtonNames(cbtn.Names()))
+                var pair = new CPLLCSDKPairedButtonList(this, buttons, Theme.Code + "_raw", null, null, 20, this.isDebugging(), _serializeButtonNames(buttons.Names()))
                 {
-                    Settings = { useSaveState = false, uiTitle = cbtn.Name }
+                    Settings = { useSaveState = false, uiTitle = buttons.Name }
                 };
                 // Presses reported by the device reach the paired list through _onButtonPressed.
-                cbtn.onPressed = this._onButtonPressed;
+                buttons.onPressed = this._onButtonPressed;
                 return pair;
             }
             SmartThingsModes modes = device as SmartThingsModes;
@@ -659,18 +659,18 @@ namespace SOLNOTEC.SDK.SmartThings.Platform
             SmartThingsSensor sensor = device as SmartThingsSensor;
             if (sensor != null)
                 return new CPLLCSDKPairedBinarySensor(this, sensor, this.isDebugging(), sensor.TextOn, sensor.TextOff);
-            SmartThingsRelay switchy = device as SmartThingsRelay;
-            if (switchy != null)
+            SmartThingsRelay relay = device as SmartThingsRelay;
+            if (relay != null)
             {
                 // Sirens and valves are checked before the outlet category, so a siren in the
                 // outlet category pairs as a siren switch.
-                if (switchy.isSiren)
-                    return new CPLLCSDKPairedSwitch(this, switchy, this.isDebugging(), MCSirens, null, null, null, null, null, true);
-                if (switchy.isValve)
-                    return new CPLLCSDKPairedSwitch(this, switchy, this.isDebugging(), MCValves, null, null, null, null, null, true);
-                if (switchy.Category == SOLNOTECSwitchCat.outlet)
-                    return new CPLLCSDKPairedOutlet(this, switchy, this.isDebugging());
-                return new CPLLCSDKPairedSwitch(this, switchy, this.isDebugging(), null, null, null, null, null, null, false);
+                if (relay.isSiren)
+                    return new CPLLCSDKPairedSwitch(this, relay, this.isDebugging(), MCSirens, null, null, null, null, null, true);
+                if (relay.isValve)
+                    return new CPLLCSDKPairedSwitch(this, relay, this.isDebugging(), MCValves, null, null, null, null, null, true);
+                if (relay.Category == SOLNOTECSwitchCat.outlet)
+                    return new CPLLCSDKPairedOutlet(this, relay, this.isDebugging());
+                return new CPLLCSDKPairedSwitch(this, relay, this.isDebugging(), null, null, null, null, null, null, false);
             }
             return null;
         }

@@ -502,7 +502,7 @@ namespace SOLNOTEC.Devices
                     [al.mb(-1642783574)] = new JObject
                     {
                         [al.mb(-1642783562)] = al.mb(-1642783011),
-                        [al.mb(-1642783545)] = new JArray(Scopes.Cast<object>().ToArray()),
+                        [al.mb(-1642783545)] = new JArray(Scopes),
                         [al.mb(-1642783533)] = new JArray(al.mb(-1642783514)),
                     },
                 }.ToString(Formatting.None);
@@ -787,7 +787,7 @@ namespace SOLNOTEC.Devices
                     this.retryTimer?.Dispose();
                     // Retries after 600 seconds, which replaces any tick still pending on
                     // retryTimer.
-                    this.retryTimer = new SOLNOTECTimer(new SOLNOTECTimer.onElapsed(keepAlive), 600, false, false);
+                    this.retryTimer = new SOLNOTECTimer(keepAlive, 600, false, false);
                 }
             }
             catch (Exception e)
@@ -968,7 +968,7 @@ namespace SOLNOTEC.Devices
 
             // Any previous renew timer is replaced, so there is only ever one periodic keepAlive.
             this.renewTimer?.Dispose();
-            this.renewTimer = new SOLNOTECTimer(new SOLNOTECTimer.onElapsed(keepAlive), SOLNOTECSmartThings.renewSeconds, true, false);
+            this.renewTimer = new SOLNOTECTimer(keepAlive, SOLNOTECSmartThings.renewSeconds, true, false);
             // The stream opens last; if it fails, streamFailed schedules a reopen, and discovery
             // still counts as done.
             openStream();
@@ -1106,7 +1106,7 @@ namespace SOLNOTEC.Devices
             this.onConsole?.Invoke(String.Format(al.mb(-1642790339), this.retryDelay));
 
             this.retryTimer?.Dispose();
-            this.retryTimer = new SOLNOTECTimer(new SOLNOTECTimer.onElapsed(retryDiscovery), this.retryDelay, false, false);
+            this.retryTimer = new SOLNOTECTimer(retryDiscovery, this.retryDelay, false, false);
             // The delay reached is kept for the next attempt. For example, 240 doubles to 480 and
             // is capped at 300.
             this.retryDelay = Math.Min(SOLNOTECSmartThings.retryMaximum, this.retryDelay * 2);
@@ -1195,7 +1195,7 @@ namespace SOLNOTEC.Devices
 
             // A kind of 0 means no primary measurement, so only a non-zero kind makes a measure
             // device here.
-            if ((int)SmartThingsMeasure.kindOf(s) != 0) return new SmartThingsMeasure(this, s, null);
+            if (SmartThingsMeasure.kindOf(s) != SmartThingsMeasureKind.none) return new SmartThingsMeasure(this, s, null);
             if (SmartThingsSensor.kindOf(s) != null) return new SmartThingsSensor(this, s);
             // Button components are checked after sensors, so a device with both becomes a sensor
             // and gets button children in apply.
@@ -1599,7 +1599,7 @@ namespace SOLNOTEC.Devices
                 // One subscription item covers all kept locations and lists four event types.
                 JObject sub = new JObject();
                 sub[al.mb(-1642786959)] = al.mb(-1642786948);
-                sub[al.mb(-1642786930)] = new JArray(ids.Cast<object>().ToArray());
+                sub[al.mb(-1642786930)] = new JArray(ids);
                 sub[al.mb(-1642786918)] = new JArray(al.mb(-1642786902), al.mb(-1642786883), al.mb(-1642786857), al.mb(-1642786828));
                 string payload = new JObject
                 {
@@ -1686,7 +1686,7 @@ namespace SOLNOTEC.Devices
             this.reopenTimer?.Dispose();
             // The tick only enqueues a reopen, so the reopen runs on the event queue in order with
             // other events.
-            this.reopenTimer = new SOLNOTECTimer(new SOLNOTECTimer.onElapsed(reopenTick), seconds, false, false);
+            this.reopenTimer = new SOLNOTECTimer(reopenTick, seconds, false, false);
         }
 
         //Mark all cached devices unavailable.
@@ -1812,26 +1812,26 @@ namespace SOLNOTEC.Devices
         }
 
         //Apply one device event to the cached state and republish.
-        private void deviceEvent(JObject h, DateTime published)
+        private void deviceEvent(JObject d, DateTime published)
         {
             // Events for devices not in the state cache, or with no attribute, are ignored.
-            this.onConsole?.Invoke(al.mb(-1642788111) + h?.ToString(Formatting.None));
-            if (h == null)
+            this.onConsole?.Invoke(al.mb(-1642788111) + d?.ToString(Formatting.None));
+            if (d == null)
             {
                 return;
             }
-            string deviceId = SmartThingsState.text(h[al.mb(-1642788075)]) ?? String.Empty;
+            string deviceId = SmartThingsState.text(d[al.mb(-1642788075)]) ?? String.Empty;
             // A missing component falls back to a fixed default.
-            string component = SmartThingsState.text(h[al.mb(-1642788060)]) ?? al.mb(-1642784778);
-            string attribute = SmartThingsState.text(h[al.mb(-1642788042)]) ?? String.Empty;
-            string value = SmartThingsState.text(h[al.mb(-1642786930)]);
+            string component = SmartThingsState.text(d[al.mb(-1642788060)]) ?? al.mb(-1642784778);
+            string attribute = SmartThingsState.text(d[al.mb(-1642788042)]) ?? String.Empty;
+            string value = SmartThingsState.text(d[al.mb(-1642786930)]);
             SmartThingsState s;
             // Only the states cache is consulted, so an event for a device that discovery has not
             // yet seen does nothing.
             lock (this.states) this.states.TryGetValue(deviceId, out s);
             if (s == null || attribute == String.Empty) return;
             // The unit and published time are stored alongside the value.
-            s.@set(component, attribute, value, SmartThingsState.text(h[al.mb(-1642788026)]), published);
+            s.set(component, attribute, value, SmartThingsState.text(d[al.mb(-1642788026)]), published);
             // Button events with one particular value are also passed to the button devices of
             // that source as presses of the component.
             if (attribute == al.mb(-1642790889) && value == al.mb(-1642788015))
@@ -1891,7 +1891,7 @@ namespace SOLNOTEC.Devices
             this.rereadTimer?.Dispose();
             // Replacing the timer cancels any earlier pending reread, so only the last request in
             // a burst runs.
-            this.rereadTimer = new SOLNOTECTimer(new SOLNOTECTimer.onElapsed(rereadTick), SOLNOTECSmartThings.rereadSeconds, false, false);
+            this.rereadTimer = new SOLNOTECTimer(rereadTick, SOLNOTECSmartThings.rereadSeconds, false, false);
         }
 
         //Read locations and devices again and apply them, retrying later on failure.
@@ -1912,7 +1912,7 @@ namespace SOLNOTEC.Devices
                 this.onError?.Invoke(al.mb(-1642788852) + reason.NoAnswerReason() + al.mb(-1642784366));
                 this.rereadTimer?.Dispose();
                 // A failed reread tries again after retrySeconds, with no doubling.
-                this.rereadTimer = new SOLNOTECTimer(new SOLNOTECTimer.onElapsed(rereadRetryTick), SOLNOTECSmartThings.retrySeconds, false, false);
+                this.rereadTimer = new SOLNOTECTimer(rereadRetryTick, SOLNOTECSmartThings.retrySeconds, false, false);
                 return;
             }
             // Checked again after the slow reads, since Link may have replaced the link while they

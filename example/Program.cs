@@ -34,7 +34,7 @@ public static class Program
                 string text = pair.Substring(key.Length + 1);
                 // A check box takes true or false; every other item takes the text as it is.
                 bool isBoolean = definition.Items.Any(i => i.Key == key && i.Kind == ConfigurationItemKind.Boolean);
-                values[key] = new DriverEntityValue(isBoolean ? (object)bool.Parse(text) : text);
+                values[key] = new DriverEntityValue(isBoolean ? bool.Parse(text) : text);
             }
             var action = save ? DataDrivenConfigurationController.ApplyConfigurationAction.Save : DataDrivenConfigurationController.ApplyConfigurationAction.Evaluate;
             Console.WriteLine(action + " " + rest[0]);

@@ -153,7 +153,7 @@ namespace SOLNOTEC.SDK.Platform
         protected virtual void handleDebug()
         {
             bool state = this.isDebugging();
-            this.onConsole = state ? this.toConsole : (Action<string>)null;
+            this.onConsole = state ? this.toConsole : null;
             foreach (IPlatformExtension pair in this.allPairs())
                 (pair as CPLLCSDKPlatformExtension)?.onDebuggingStateChange(state);
         }

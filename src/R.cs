@@ -7,7 +7,7 @@ namespace SOLNOTEC
 	public static class R
 	{
 		// Separators and fixed texts.
-		public const string a0 = " ", a2 = " started", a3 = " - ", a6 = " debug ", idSeparator = "/";
+		public const string space = " ", started = " started", dashSeparator = " - ", debugState = " debug ", idSeparator = "/";
 		public const string doubleColon = "::", rightCurlyBracket = "}", leftSquareBracket = "[";
 		public const string @true = "true", @false = "false", on = "on", off = "off", not = "not";
 		public const string C = "C", F = "F";

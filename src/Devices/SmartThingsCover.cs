@@ -59,7 +59,7 @@ namespace SOLNOTEC.Devices
 			return Category == SOLNOTECCoverCat.garagedoor;
 		}
 
-		string fGarageComponent()
+		string garageCapability()
 		{
 			// When a device has both capabilities, door is preferred over garageDoor.
 			return State.has(SmartThingsValue.cDoor) ? SmartThingsValue.cDoor : SmartThingsValue.cGarageDoor;
@@ -151,7 +151,7 @@ namespace SOLNOTEC.Devices
 			onConsole?.Invoke("SmartThingsCover.setOpen " + ID);
 			if (isGarage())
 			{
-				Owner.command(this, fGarageComponent(), "open");
+				Owner.command(this, garageCapability(), "open");
 			}
 			else if (State.has(SmartThingsValue.cWindowShade))
 			{
@@ -170,7 +170,7 @@ namespace SOLNOTEC.Devices
 			onConsole?.Invoke("SmartThingsCover.setClose " + ID);
 			if (isGarage())
 			{
-				Owner.command(this, fGarageComponent(), "close");
+				Owner.command(this, garageCapability(), "close");
 			}
 			else if (State.has(SmartThingsValue.cWindowShade))
 			{
@@ -204,7 +204,7 @@ namespace SOLNOTEC.Devices
 			}
 			// The converted device value is clamped to 0..100 and truncated to an int before
 			// sending.
-			int ipos = (int)Math.Min(100, Math.Max((int)0, positionScale.toDevice(value)));
+			int ipos = (int)Math.Min(100, Math.Max(0, positionScale.toDevice(value)));
 			if (State.has(SmartThingsValue.cWindowShadeLevel))
 			{
 				Owner.command(this, SmartThingsValue.cWindowShadeLevel, "setShadeLevel", ipos);

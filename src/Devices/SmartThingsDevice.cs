@@ -42,19 +42,19 @@ namespace SOLNOTEC.Devices
 
 			if (String.IsNullOrEmpty(value)) return String.Empty;
 
-			string new1 = value.Replace('_', ' ').Replace('-', ' ');
+			string text = value.Replace('_', ' ').Replace('-', ' ');
 
 			// Steps back over trailing digits. "button12" stops at 6, gains a space and becomes
 			// "Button 12". An all-digit string or one already spaced is left unsplit.
-			int off = new1.Length;
-			while (off>0 && Char.IsDigit(new1[off - 1])) off--;
+			int off = text.Length;
+			while (off>0 && Char.IsDigit(text[off - 1])) off--;
 
-			if ((off > 0) && (off < new1.Length) && new1[off - 1] != ' ')
+			if ((off > 0) && (off < text.Length) && text[off - 1] != ' ')
 			{
-				new1 = (new1.Substring(0, off) + ' ' + new1.Substring(off));
+				text = (text.Substring(0, off) + ' ' + text.Substring(off));
 			}
 
-			return CultureInfo.InvariantCulture.TextInfo.ToTitleCase(new1.ToLowerInvariant());
+			return CultureInfo.InvariantCulture.TextInfo.ToTitleCase(text.ToLowerInvariant());
 		}
 
 		public static double convert(double value, string unit, bool centigrade)

@@ -86,7 +86,7 @@ namespace SOLNOTEC.Devices
 					double level = State.getDouble(SmartThingsValue.cFanLevel) ?? 0;
 					// With 3 steps: level 50 gives ceil(1.5) = 2, level 1 gives 1, level 100 gives
 					// 3, and level 0 or missing gives 0.
-					ispeed = (level <= 0) ? 0 : (long)Math.Min(this.Steps, Math.Max(1, Math.Ceiling((double)level * this.Steps / 100.0)));
+					ispeed = (level <= 0) ? 0 : (long)Math.Min(this.Steps, Math.Max(1, Math.Ceiling(level * this.Steps / 100.0)));
 				}
 				else
 				{
@@ -165,7 +165,7 @@ namespace SOLNOTEC.Devices
 			var ivalue = Math.Min(Steps, Math.Max(0, value));
 			if (this.levelWithinSpeed())
 			{
-				Owner.command(this, SmartThingsValue.cFanLevel, "setFanLevel", (int)Math.Round((double)ivalue * 100.0 / (double)this.Steps));
+				Owner.command(this, SmartThingsValue.cFanLevel, "setFanLevel", (int)Math.Round(ivalue * 100.0 / this.Steps));
 			}
 			else
 			{

@@ -201,7 +201,7 @@ namespace SOLNOTEC.Devices
             if (index < 0)
                 return;
 
-            bool incurred;
+            bool isEcho;
 
             lock (pressLock)
             {
@@ -209,15 +209,15 @@ namespace SOLNOTEC.Devices
                 // and less than five seconds have passed. Clearing the record means at most one
                 // notification per press is dropped. E.g. a press at t followed by a report at
                 // t+2s raises nothing, while a report at t+6s raises onPressed.
-                incurred = ((modeId == pressedModeId) && (DateTime.UtcNow - pressedTimestamp).TotalSeconds < 5);
+                isEcho = ((modeId == pressedModeId) && (DateTime.UtcNow - pressedTimestamp).TotalSeconds < 5);
 
-                if (incurred)
+                if (isEcho)
                 {
                     pressedModeId = null;
                 }
             }
 
-            if (!incurred)
+            if (!isEcho)
             {
                 onPressed?.Invoke(this, index);
             }

@@ -109,16 +109,16 @@ namespace SOLNOTEC.Devices
         {
             if (isSiren)
             {
-                var now0 = State.get(Attribute.ValveValue);
+                var value = State.get(Attribute.ValveValue);
                 // Any value other than Value.Off counts as on.
-                return (now0 == null) ? default(bool?) : (now0 != Value.Off);
+                return (value == null) ? null : (value != Value.Off);
             }
             else
             {
-                var now1 = (isValve) ? State.get(Attribute.ShadeValue) : State.get(Attribute.SwitchValue);
+                var value = (isValve) ? State.get(Attribute.ShadeValue) : State.get(Attribute.SwitchValue);
                 // For isValve, on means the shade value equals Value.Closed; for a switch, it
                 // means Value.On. Anything else is off.
-                return (now1 == null) ? default(bool?) : ((isValve) ? (now1 == Value.Closed) : (now1 == Value.On));
+                return (value == null) ? null : ((isValve) ? (value == Value.Closed) : (value == Value.On));
             }
         }
 

@@ -143,8 +143,7 @@ namespace SOLNOTEC.Devices
                 if ((index < 0) || (index >= list.Count))
                     return;
 
-                var value   = list[index];
-                sceneId     = value.Key;
+                sceneId     = list[index].Key;
             }
 
             Owner.executeScene(sceneId);

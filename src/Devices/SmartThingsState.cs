@@ -153,8 +153,8 @@ namespace SOLNOTEC.Devices
 		/// </summary>
 		public override string ToString()
 		{
-			return Id + R.a0 + DisplayName + R.rightCurlyBracket + Category +
-				R.a3 + Type;
+			return Id + R.space + DisplayName + R.rightCurlyBracket + Category +
+				R.dashSeparator + Type;
 		}
 
 		/// <summary>
@@ -170,12 +170,12 @@ namespace SOLNOTEC.Devices
 				// An empty label falls back to the name, and a non-main view appends its
 				// component's label, so each component of one device shows its own name. Both are
 				// read under the lock, so a take in between cannot mix old and new.
-				string r;
+				string name;
 				lock (synced.sync)
-					r = string.IsNullOrEmpty(synced.label) ? synced.name : synced.label;
+					name = string.IsNullOrEmpty(synced.label) ? synced.name : synced.label;
 				if (Component == R.main)
-					return r;
-				return r + R.a3 + SmartThingsDevice.label(Component);
+					return name;
+				return name + R.dashSeparator + SmartThingsDevice.label(Component);
 			}
 		}
 
@@ -360,12 +360,12 @@ namespace SOLNOTEC.Devices
 					continue;
 				foreach (var capability in capabilities.OfType<JObject>())
 				{
-					string sense = text(capability[R.id]);
-					if (string.IsNullOrEmpty(sense))
+					string capabilityId = text(capability[R.id]);
+					if (string.IsNullOrEmpty(capabilityId))
 						continue;
 					// The capability key joins component and capability with R.doubleColon, the
 					// same form that has looks up.
-					result.synced.capabilities.Add(name + R.doubleColon + sense);
+					result.synced.capabilities.Add(name + R.doubleColon + capabilityId);
 					var attributes = capability[R.attributes] as JObject;
 					if (attributes == null)
 						continue;

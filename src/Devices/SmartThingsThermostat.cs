@@ -166,11 +166,11 @@ namespace SOLNOTEC.Devices
 		///  of the given value if not found, and the empty string if the value
 		///  is null or empty.
 		/// </summary>
-		private static string keyOf(Dictionary<string, string> define, string value)
+		private static string keyOf(Dictionary<string, string> table, string value)
 		{
 			// When no entry holds the value, FirstOrDefault returns a default pair with a null
 			// key, so an unlisted mode still shows its own label.
-			return string.IsNullOrEmpty(value) ? string.Empty : define.FirstOrDefault(
+			return string.IsNullOrEmpty(value) ? string.Empty : table.FirstOrDefault(
 				e => e.Value == value).Key ?? SmartThingsDevice.label(value);
 		}
 
@@ -221,7 +221,7 @@ namespace SOLNOTEC.Devices
 		/// </summary>
 		public override void sendModeCommand(string mode)
 		{
-			onConsole?.Invoke(R.command_Mode + ID + R.a0 + mode + R.disregard);
+			onConsole?.Invoke(R.command_Mode + ID + R.space + mode + R.disregard);
 			// A null label is replaced by the empty string, because Dictionary lookups throw on a
 			// null key; a label not in the table sends nothing.
 			if (modes.TryGetValue(mode ?? string.Empty, out var value))
@@ -237,7 +237,7 @@ namespace SOLNOTEC.Devices
 		/// </summary>
 		public override void sendFanCommand(string command)
 		{
-			onConsole?.Invoke(R.command_Fan + ID + R.a0 + command + R.disregard);
+			onConsole?.Invoke(R.command_Fan + ID + R.space + command + R.disregard);
 			if (fanModes.TryGetValue(command ?? string.Empty, out var value))
 			{
 				Owner.command(this, R.thermostatFanMode, R.setThermostatFanMode,

@@ -130,7 +130,7 @@ namespace SOLNOTEC.License
 				setDriverVersion(R.noVersion);
 			onConsole?.Invoke(R.SOLNOTECDebugSwitch_Start + name);
 			if (atStart)
-				CrestronConsole.PrintLine(module + R.a3 + driverVersion + R.a2);
+				CrestronConsole.PrintLine(module + R.dashSeparator + driverVersion + R.started);
 			driverFlag = new SOLNOTECFileFlag(R.debug, name);
 			engineeringFlag = new SOLNOTECFileFlag(R.debug, R.engineering);
 			foreach (SOLNOTECFileFlag f in new SOLNOTECFileFlag[] { driverFlag, engineeringFlag })
@@ -208,7 +208,7 @@ namespace SOLNOTEC.License
 				// When nothing changes, nothing is printed and onChanged is not raised.
 				if (on == isOn)
 					return;
-				CrestronConsole.PrintLine(module + R.a3 + driverVersion + R.a6 +
+				CrestronConsole.PrintLine(module + R.dashSeparator + driverVersion + R.debugState +
 					(on ? R.on : R.off));
 				setOn(on);
 				// Only turning on touches the logger; turning off leaves it running until Dispose
@@ -271,7 +271,7 @@ namespace SOLNOTEC.License
 		/// </summary>
 		private void display(string message)
 		{
-			CrestronConsole.PrintLine(module + R.a3 + message);
+			CrestronConsole.PrintLine(module + R.dashSeparator + message);
 		}
 	}
 }
